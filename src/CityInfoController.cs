@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using DorlenexUtils;
 using UnityEngine;
 using UnityEngine.UI;
 using Dordevel;
