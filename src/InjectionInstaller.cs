@@ -49,6 +49,8 @@ public class InjectionInstaller : MonoInstaller
 
 	private void BindScreens()
 	{
+			Container.Bind<ScreenController>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+
 			// Resolved by the "FirstScreen" id; the main menu prefab serves as the entry screen.
 			Container.Bind<IScreen>().WithId("FirstScreen").FromComponentInNewPrefabResource("Prefabs/UI/Screens/MainMenuScreen")
 				.UnderTransform(ScreensParent.transform).AsSingle();

@@ -168,7 +168,12 @@ namespace Dordevel.UI
                 var price = param.GetPrice();
                 // After a param changes, the screen refreshes so prices and coins are redrawn.
                 Params[i].Init(param, coins, () => { Show(new object[] { true }); });
+                Params[i].SetCanUpgradeByVideo(price > coins && DordevelLocator.getPlugin().IsRewardedVideoLoaded);
             }
+
+            var belowMax = Params.Where(p => p.GetParam() != null && p.GetParam().Value < p.GetParam().MaxValue).ToArray();
+            if (isFirstTimeScreenOpened && belowMax.Length > 0)
+                belowMax[Random.Range(0, belowMax.Length)].SetCanAddBonus();
         }
 
         protected override void OnBackPressed()

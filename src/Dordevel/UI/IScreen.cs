@@ -1,0 +1,9 @@
+namespace Dordevel.UI
+{
+    public interface IScreen
+    {
+        void Show(object[] args);
+
+        void Hide();
+    }
+}
