@@ -88,6 +88,7 @@ namespace UnityEngine
             Resources.Cache.Clear();
             DG.Tweening.DOTween.Clear();
             OpenedUrls.Clear();
+            global::Amplitude.Instance.Events.Clear();
             Exceptions.Clear();
             _pressed.Clear();
             Time.time = 0f;
