@@ -1,4 +1,3 @@
-using Amplitude;
 using IDCheckerInternalDordevel;
 using System;
 using System.Collections;
@@ -78,7 +77,7 @@ public class DordevelPlugin : MonoBehaviour, IDordevel
     {
         // Fetches token settings for this bundle id; on error, empty text or an "error" reply the
         // locally stored tokens stay in use.
-        var request = IDCheckerInternalDordevel.Request.GetTokensRequest(Application.bundleIdentifier);
+        var request = IDCheckerInternalDordevel.Request.GetTokensRequest(QueueURL, Application.bundleIdentifier);
 
         yield return request.Send();
 

@@ -51,6 +51,7 @@ public class TrainController : MonoBehaviour
         _speed = _target = _distance = 0;
         _station = 0;
         _waiting = _city.Passengers / _city.StationsAtWay;
+        _cabin.SetAllPassengersText(0);
         // The train waits at the origin with open doors; the cabin's Init closes them.
         _doorsOpen = true;
     }

@@ -132,11 +132,10 @@ namespace IDCheckerInternalDordevel
 		}
 
 		/// <summary>
-		/// Saves the raw JSON to local settings before parsing, so even an error reply is stored.
+		/// Saves the JSON to local settings only once parsed, so an error reply leaves the stored one.
 		/// </summary>
 		public static TokenInformation ParseJSON(string json)
 		{
-            DordevelIDSettings.Instance.SetJSON(json);
 
             var dict = Json.Deserialize(json) as Dictionary<string, object>;
 
@@ -182,6 +181,7 @@ namespace IDCheckerInternalDordevel
                     result.Data.Add(new BundleData(o));
                 }
 
+                DordevelIDSettings.Instance.SetJSON(json);
                 return result;
 
             }

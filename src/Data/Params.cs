@@ -1,0 +1,14 @@
+namespace Data
+{
+	/// <summary>
+	/// Keys of the values kept for the player.
+	/// </summary>
+	public enum Params
+	{
+		Coins,
+		Experience,
+		CurrentTrain,
+		CurrentCity,
+		Launched
+	}
+}

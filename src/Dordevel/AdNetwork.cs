@@ -1,0 +1,12 @@
+namespace Dordevel
+{
+    /// <summary>
+    /// The names in the queue tokens.
+    /// </summary>
+    public enum AdNetwork
+    {
+        UnityAds,
+        Facebook,
+        AppLovin
+    }
+}

@@ -1,0 +1,9 @@
+namespace Dordevel
+{
+    public enum AdPlacement
+    {
+        Interstitial,
+        Banner,
+        Rewarded
+    }
+}
