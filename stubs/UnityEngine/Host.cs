@@ -48,7 +48,6 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
             Time.frameCount++;
             KeysDown.Clear();
             KeysDown.UnionWith(_pressed);
@@ -91,7 +90,6 @@ namespace UnityEngine
             global::Amplitude.Instance.Events.Clear();
             Exceptions.Clear();
             _pressed.Clear();
-            Time.time = 0f;
         }
 
         internal static void LoadScene(string name)

@@ -27,14 +27,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject go)
-                go.DestroyTree();
-            else if (obj is Component c && !c._destroyed)
-            {
-                c.SetLive(false);
-                c._destroyed = true;
-                c.gameObject._components.Remove(c);
-            }
+            ((GameObject)obj).DestroyTree();
         }
 
         public static void DontDestroyOnLoad(Object obj)
@@ -117,11 +110,6 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             return _components.FirstOrDefault(type.IsInstanceOfType);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return transform.GetComponentInChildren<T>();
         }
 
         public void SendMessage(string methodName, object value)

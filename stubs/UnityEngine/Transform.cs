@@ -18,11 +18,6 @@ namespace UnityEngine
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => Children.Count;
 
-        public Transform GetChild(int index)
-        {
-            return Children[index];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return Children.ToList().GetEnumerator();

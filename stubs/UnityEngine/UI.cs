@@ -61,25 +61,24 @@ namespace UnityEngine.Networking
     {
         private static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private Task<string> _task;
-
-        public string url { get; private set; }
+        private string _url;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isError => _task.IsFaulted || _task.IsCanceled;
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest { url = uri };
+            return new UnityWebRequest { _url = uri };
         }
 
         public AsyncOperation Send()
         {
-            var uri = new Uri(url);
+            var uri = new Uri(_url);
             if (!uri.IsFile)
                 _task = _client.GetStringAsync(uri);
             else if (File.Exists(uri.LocalPath))
                 _task = Task.FromResult(File.ReadAllText(uri.LocalPath));
             else
-                _task = Task.FromException<string>(new FileNotFoundException(url));
+                _task = Task.FromException<string>(new FileNotFoundException(_url));
             downloadHandler.Task = _task;
             return new AsyncOperation { Done = () => _task.IsCompleted };
         }
