@@ -16,13 +16,13 @@ public class TrainController : MonoBehaviour
         public int Reward;
     }
 
-    public const float StationSpacing = 300f;
-    public const float StopZone = 30f;
-    public const float SignDistance = 150f;
-    public const float TopSpeed = 20f;
-    public const float BoardingPerSecond = 10f;
+    private const float StationSpacing = 300f;
+    private const float StopZone = 30f;
+    private const float SignDistance = 150f;
+    private const float TopSpeed = 20f;
+    private const float BoardingPerSecond = 10f;
     public const int Fare = 5;
-    public const int FineAtTopSpeed = 100;
+    private const int FineAtTopSpeed = 100;
 
     [Inject] private IDataManager _playerData;
 

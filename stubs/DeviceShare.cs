@@ -1,7 +1,7 @@
-using UnityEngine;
-
 // Stands in for the device's native share sheet (a native share plug-in on Android and iOS):
 // it keeps the last text and picture it was handed.
+using UnityEngine;
+
 public static class NativeShare
 {
 	public static string LastText;

@@ -48,23 +48,29 @@ public class GameTests
         return Get<TrainInfoScreen>();
     }
 
-    /// <summary>Drives the whole ride, stopping at each station with the doors open when asked.</summary>
+    /// <summary>Drives on from where the train stands and stops at the next station.</summary>
+    private void DriveToStation(CabinController cabin, bool stop = true)
+    {
+        cabin.OnSliderPointerDown(null);
+        cabin.OnJoystickMoved(1);
+        var leaving = true;
+        while (!Shown(Get<GameScreen>().Results) && (!stop || leaving || cabin.DistanceSpeedText.GetValue() > 12))
+        {
+            Host.Step(0.1f);
+            leaving &= cabin.DistanceSpeedText.GetValue() <= 12;
+        }
+        cabin.OnSliderPointerUp(null);
+        Host.Run(6, 0.1f);
+    }
+
+    /// <summary>Drives the whole ride, boarding at each station when asked.</summary>
     private CabinController Ride(bool stop)
     {
         OpenUpgrades().OnNextButton();
         var cabin = _container.ResolveId<CabinController>("Train1");
         while (!Shown(Get<GameScreen>().Results))
         {
-            cabin.OnSliderPointerDown(null);
-            cabin.OnJoystickMoved(1);
-            var leaving = true;
-            while (!Shown(Get<GameScreen>().Results) && (!stop || leaving || cabin.DistanceSpeedText.GetValue() > 12))
-            {
-                Host.Step(0.1f);
-                leaving &= cabin.DistanceSpeedText.GetValue() <= 12;
-            }
-            cabin.OnSliderPointerUp(null);
-            Host.Run(6, 0.1f);
+            DriveToStation(cabin, stop);
             cabin.OnButtonDoors();
             Host.Run(5, 0.1f);
             cabin.OnButtonDoors();
@@ -303,6 +309,21 @@ public class GameTests
         Assert.Equal(40, results.PassengersCount.GetComponentInChildren<TextCounterView>().GetValue());
         Assert.Equal(3, results.PassedStationsCount.GetComponentInChildren<TextCounterView>().GetValue());
         Assert.Equal(40 * TrainController.Fare, results.RewardCount.GetComponentInChildren<TextCounterView>().GetValue());
+    }
+
+    [Fact]
+    public void HornHurriesTheBoardingAndTheFineFollowsTheSpeed()
+    {
+        OpenUpgrades().OnNextButton();
+        var cabin = _container.ResolveId<CabinController>("Train1");
+        Assert.Equal(0, Get<TrainController>().GetFineValue());
+        DriveToStation(cabin);
+        cabin.OnButtonDoors();
+        Host.Run(0.5f, 0.1f);
+        Assert.Equal(5 * TrainController.Fare, Coins);
+        cabin.OnButtonBeep();
+        Host.Run(0.5f, 0.1f);
+        Assert.Equal(15 * TrainController.Fare, Coins);
     }
 
     [Fact]
