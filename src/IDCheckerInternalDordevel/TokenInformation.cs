@@ -136,7 +136,6 @@ namespace IDCheckerInternalDordevel
 		/// </summary>
 		public static TokenInformation ParseJSON(string json)
 		{
-
             var dict = Json.Deserialize(json) as Dictionary<string, object>;
 
             if (dict.ContainsKey("error"))

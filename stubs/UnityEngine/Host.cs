@@ -25,8 +25,6 @@ namespace UnityEngine
         public static readonly List<string> OpenedUrls = new List<string>();
         /// <summary>Exceptions thrown by the project's messages, logged as Unity logs them.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
-        /// <summary>Raised once a frame, after the behaviours' updates.</summary>
-        public static event Action Frame;
 
         public static void RegisterScene(string name, Action build)
         {
@@ -72,7 +70,6 @@ namespace UnityEngine
                     Lifecycle.RunInvokes(mb);
                 });
             DG.Tweening.DOTween.Tick(deltaTime);
-            Guard(() => Frame?.Invoke());
             _inFrame = false;
             if (_pendingScene != null)
                 LoadScene(_pendingScene);
