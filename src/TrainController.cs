@@ -36,6 +36,7 @@ public class TrainController : MonoBehaviour
     private bool _isEmergency;
     private bool _doorsOpen;
     private bool _isHurried;
+    private bool _stopped;
     private float _distance;
     private int _station;
     private int _waiting;
@@ -50,6 +51,7 @@ public class TrainController : MonoBehaviour
         _result = new GameResult();
         _speed = _target = _distance = 0;
         _station = 0;
+        _stopped = false;
         _waiting = _city.Passengers / _city.StationsAtWay;
         _cabin.SetAllPassengersText(0);
         // The train waits at the origin with open doors; the cabin's Init closes them.
@@ -124,7 +126,16 @@ public class TrainController : MonoBehaviour
         if (toStation < SignDistance)
             _cabin.ShowStopSign();
 
-        if (Mathf.Abs(toStation) <= StopZone && _speed <= 0f)
+        // PlaceStopLight: in a station's stopping zone; StopLight: stopped there; PassedLight: the
+        // last station was run past without stopping, until the next one.
+        var inZone = Mathf.Abs(toStation) <= StopZone;
+        _stopped |= inZone && _speed <= 0f;
+        _cabin.PlaceStopLight.SetActive(inZone);
+        _cabin.StopLight.SetActive(inZone && _speed <= 0f);
+        if (inZone)
+            _cabin.PassedLight.SetActive(false);
+
+        if (inZone && _speed <= 0f)
         {
             if (wasMoving && !_doorsOpen)
             {
@@ -137,6 +148,8 @@ public class TrainController : MonoBehaviour
         else if (toStation < -StopZone)
         {
             _cabin.HideStopSign();
+            _cabin.PassedLight.SetActive(!_stopped);
+            _stopped = false;
             _result.StationsPassed = ++_station;
             _waiting = _city.Passengers / _city.StationsAtWay;
             if (_station == _city.StationsAtWay)

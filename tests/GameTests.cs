@@ -63,14 +63,15 @@ public class GameTests
         Host.Run(6, 0.1f);
     }
 
-    /// <summary>Drives the whole ride, boarding at each station when asked.</summary>
-    private CabinController Ride(bool stop)
+    /// <summary>Drives the whole ride, boarding at each station when asked; atStop sees the cabin at each.</summary>
+    private CabinController Ride(bool stop, System.Action<CabinController> atStop = null)
     {
         OpenUpgrades().OnNextButton();
         var cabin = _container.ResolveId<CabinController>("Train1");
         while (!Shown(Get<GameScreen>().Results))
         {
             DriveToStation(cabin, stop);
+            atStop?.Invoke(cabin);
             cabin.OnButtonDoors();
             Host.Run(5, 0.1f);
             cabin.OnButtonDoors();
@@ -100,11 +101,13 @@ public class GameTests
         var map = OpenMap();
         Assert.True(Shown(map) && !Shown(first));
         map.ButtonBack();
-        Assert.True(Shown(Get<MainMenuScreen>()) && !Shown(map));
+        Assert.True(Shown(first) && !Shown(map));
         Get<MainMenuScreen>().OnTrainsButton();
-        Assert.True(Shown(Get<ChooseTrainScreen>()));
-        Get<ChooseTrainScreen>().ButtonBack();
-        Assert.True(Shown(Get<MainMenuScreen>()) && !Shown(Get<ChooseTrainScreen>()));
+        Assert.True(Shown(Get<ChooseTrainScreen>()) && !Shown(first));
+        Host.PressKey(KeyCode.Escape);
+        Host.Step(0.1f);
+        Assert.True(Shown(first) && !Shown(Get<ChooseTrainScreen>()));
+        Assert.Single(Children<MainMenuScreen>(first.transform.parent), m => m != null);
     }
 
     [Fact]
@@ -301,7 +304,9 @@ public class GameTests
     [Fact]
     public void RideBoardsPassengersUpToTheCapacityAndEndsWithItsResult()
     {
-        var cabin = Ride(true);
+        var lit = 0;
+        var cabin = Ride(true, c => lit += c.PlaceStopLight.activeSelf && c.StopLight.activeSelf ? 1 : 0);
+        Assert.True(lit == 3 && !cabin.PassedLight.activeSelf);
         var results = Get<GameScreen>().Results;
         Host.Run(5);
         Assert.Equal(40, cabin.AllPassengersText.GetValue());
@@ -309,6 +314,8 @@ public class GameTests
         Assert.Equal(40, results.PassengersCount.GetComponentInChildren<TextCounterView>().GetValue());
         Assert.Equal(3, results.PassedStationsCount.GetComponentInChildren<TextCounterView>().GetValue());
         Assert.Equal(40 * TrainController.Fare, results.RewardCount.GetComponentInChildren<TextCounterView>().GetValue());
+        Start(false);
+        Assert.True(Ride(false).PassedLight.activeSelf);
     }
 
     [Fact]

@@ -17,6 +17,8 @@ namespace Zenject
     public class DiContainer
     {
         private readonly List<Binder> _bindings = new List<Binder>();
+        /// <summary>AsSingle bindings of one prefab resource share its instance.</summary>
+        internal readonly Dictionary<string, GameObject> SinglePrefabs = new Dictionary<string, GameObject>();
 
         public DiContainer()
         {
@@ -190,15 +192,13 @@ namespace Zenject
                     go.SetActive(true);
                     return component;
                 case Source.Prefab:
-                    Component found = null;
-                    var root = Resources.Instantiate(_path, _parent, _concrete, r =>
-                    {
-                        found = r.transform.Subtree(true).SelectMany(t => t.gameObject._components).First(_concrete.IsInstanceOfType);
-                        _container.InjectGameObject(r);
-                    });
+                    if (!_single || !_container.SinglePrefabs.TryGetValue(_path, out var root))
+                        root = Resources.Instantiate(_path, _parent, _concrete, _container.InjectGameObject);
+                    if (_single)
+                        _container.SinglePrefabs[_path] = root;
                     if (_gameObjectName != null)
                         root.name = _gameObjectName;
-                    return found;
+                    return root.transform.Subtree(true).SelectMany(t => t.gameObject._components).First(_concrete.IsInstanceOfType);
                 default:
                     var instance = Activator.CreateInstance(_concrete);
                     _container.Inject(instance);

@@ -24,6 +24,13 @@ namespace Dordevel.UI
             gameObject.SetActive(false);
         }
 
+        private void Update()
+        {
+            // Escape is Android's back key.
+            if (Input.GetKeyDown(KeyCode.Escape))
+                OnBackPressed();
+        }
+
         protected virtual void OnBackPressed()
         {
         }
