@@ -129,13 +129,14 @@ public class TrainController : MonoBehaviour
         // PlaceStopLight: in a station's stopping zone; StopLight: stopped there; PassedLight: the
         // last station was run past without stopping, until the next one.
         var inZone = Mathf.Abs(toStation) <= StopZone;
-        _stopped |= inZone && _speed <= 0f;
+        var standing = inZone && _speed <= 0f;
+        _stopped |= standing;
         _cabin.PlaceStopLight.SetActive(inZone);
-        _cabin.StopLight.SetActive(inZone && _speed <= 0f);
+        _cabin.StopLight.SetActive(standing);
         if (inZone)
             _cabin.PassedLight.SetActive(false);
 
-        if (inZone && _speed <= 0f)
+        if (standing)
         {
             if (wasMoving && !_doorsOpen)
             {
