@@ -102,6 +102,7 @@ public class DordevelPlugin : MonoBehaviour, IDordevel
                     }
                 }            
         }
+        request.Dispose();
 
         Debug.Log("Queue was loaded");
 

@@ -19,10 +19,15 @@ public class EvvovioAdsController : MonoBehaviour
 
     void Start()
     {
-        // Subscribe before Init so a close fired during setup is not missed; nothing ever
+        // Subscribe before Init so a close fired during setup is not missed; OnDestroy
         // unsubscribes.
         DordevelLocator.getPlugin().OnInterstitialAdClosed += DordevelAds_AdClosed;
         DordevelLocator.getPlugin().Init();
+    }
+
+    void OnDestroy()
+    {
+        DordevelLocator.getPlugin().OnInterstitialAdClosed -= DordevelAds_AdClosed;
     }
 
     private void EvvovioAds_ButtonLoaded(DordevelButton button)

@@ -138,7 +138,7 @@ namespace IDCheckerInternalDordevel
 		{
             var dict = Json.Deserialize(json) as Dictionary<string, object>;
 
-            if (dict.ContainsKey("error"))
+            if (dict == null || dict.ContainsKey("error"))
             {
                 return null;
 

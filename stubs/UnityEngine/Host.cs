@@ -78,8 +78,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears what the player keeps between scenes.</summary>
         public static void Reset()
         {
-            foreach (var go in Objects.ToArray())
-                go.DestroyTree();
+            // Until none is left: an OnDestroy may create an object.
+            while (Objects.Count > 0)
+                Objects[0].DestroyTree();
             PlayerPrefs.Values.Clear();
             Resources.Cache.Clear();
             DG.Tweening.DOTween.Clear();

@@ -128,7 +128,11 @@ namespace UnityEngine
                 child.gameObject.DestroyTree();
             transform.SetParent(null, false);
             foreach (var c in _components)
+            {
+                if (c is MonoBehaviour m && m._awoken)
+                    Lifecycle.Call(m, "OnDestroy");
                 c._destroyed = true;
+            }
             _destroyed = true;
             Host.Objects.Remove(this);
         }

@@ -82,6 +82,9 @@ namespace UnityEngine.Networking
             downloadHandler.Task = _task;
             return new AsyncOperation { Done = () => _task.IsCompleted };
         }
+
+        /// <summary>Nothing native to release here.</summary>
+        public void Dispose() { }
     }
 
     public class DownloadHandler
