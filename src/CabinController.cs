@@ -50,6 +50,8 @@ public class CabinController : MonoBehaviour
     private bool _isSpeedMoving;
     private Coroutine _doorHintCoroutine;
     private Coroutine _handlerHintCoroutine;
+    private Tween _doorHintTween;
+    private Tween _handlerHintTween;
 
     private bool _isDelayedShow;
 
@@ -119,7 +121,9 @@ public class CabinController : MonoBehaviour
     {
         DoorHint.gameObject.SetActive(true);
         DoorHint.color = Color.white;
-        DoorHint.DOColor(new Color(1, 1, 1, 0.5f), 0.5f).SetLoops(-1, LoopType.Yoyo).Play();
+        if (_doorHintTween != null)
+            _doorHintTween.Kill();
+        _doorHintTween = DoorHint.DOColor(new Color(1, 1, 1, 0.5f), 0.5f).SetLoops(-1, LoopType.Yoyo).Play();
     }
 
     public void ShowDelayedDoorHint()
@@ -139,7 +143,9 @@ public class CabinController : MonoBehaviour
     {
         HandlerHint.color = Color.white;
         HandlerHint.gameObject.SetActive(true);
-        HandlerHint.DOColor(new Color(1, 1, 1, 0.5f), 0.5f).SetLoops(-1, LoopType.Yoyo).Play();
+        if (_handlerHintTween != null)
+            _handlerHintTween.Kill();
+        _handlerHintTween = HandlerHint.DOColor(new Color(1, 1, 1, 0.5f), 0.5f).SetLoops(-1, LoopType.Yoyo).Play();
     }
 
     public void OnDataChanged(string key, object value)

@@ -18,6 +18,6 @@ public class Island : MonoBehaviour
 	{
 	    // Spins about its own up axis at SpeedRotation degrees per second, independent of frame
 	    // rate.
-	    transform.Rotate(transform.up, Time.deltaTime * SpeedRotation);
+	    transform.Rotate(Vector3.up, Time.deltaTime * SpeedRotation);
 	}
 }

@@ -59,6 +59,7 @@ public class TextCounterView : MonoBehaviour
 	
 	public long GetValue ()
 	{
+		InitText();
 		return long.Parse (_text.text);
 	}
 }

@@ -65,15 +65,6 @@ namespace UnityEngine
             set { localEulerAngles = _parent == null ? value : value - _parent.eulerAngles; }
         }
 
-        public Vector3 up
-        {
-            get
-            {
-                float z = eulerAngles.z * Mathf.Deg2Rad;
-                return new Vector3(-Mathf.Sin(z), Mathf.Cos(z), 0);
-            }
-        }
-
         public void Rotate(Vector3 axis, float angle)
         {
             localEulerAngles += axis * angle;
