@@ -119,13 +119,11 @@ public class CentrifiedLabelWithIcon : MonoBehaviour
     /// </summary>
     private RectTransform InitRectTransform(RectTransform rt, Component component)
     {
-        RectTransform res = rt;
         if (rt == null)
         {
-            res = component.GetComponent<RectTransform>();
-            rt = res;
+            rt = component.GetComponent<RectTransform>();
         }
 
-        return res;
+        return rt;
     }
 }

@@ -6,9 +6,9 @@ public class StopAnimation : MonoBehaviour
 {
     private void Start()
     {
-        var txt = GetComponent<Image>();
+        var image = GetComponent<Image>();
         // Fades alpha to zero over one second and back, looping forever; the Image's own alpha is
         // replaced.
-        txt.DOColor(new Color(1f, 1f, 1f, 0f), 1f).SetLoops(-1, LoopType.Yoyo).Play();
+        image.DOColor(new Color(1f, 1f, 1f, 0f), 1f).SetLoops(-1, LoopType.Yoyo).Play();
     }
 }

@@ -41,7 +41,7 @@ public class TextCounterView : MonoBehaviour
 		{
 			// Linear interpolation. For example, going from 0 to 100 with TimeToSet 1, at time 0.5
 			// this shows 50.
-			_text.text = ((long)(startValue + ((time/TimeToSet) * (float)(targetValue-startValue)))).ToString();
+			_text.text = ((long)(startValue + ((time/TimeToSet) * (targetValue-startValue)))).ToString();
 			yield return delay;
 			// Time advances by the fixed step rather than by real elapsed time, so frame hitches
 			// lengthen the animation.

@@ -70,24 +70,15 @@ namespace IDCheckerInternalDordevel
 		{
 			get
 			{
-				var isCurrent = false;
-
                 // Only Google Play entries count as the current platform, whatever device the game
                 // runs on.
-                if (PlatformType == Platform.GooglePlay) // так как Платформа только Google Play
-                    isCurrent = true;
-
-				return isCurrent;
+				return PlatformType == Platform.GooglePlay; // так как Платформа только Google Play
 			}
 		}
 
 		public static string CurrentPlatform()
 		{
-			var platform = string.Empty;
-			
-			platform = "google_play";
-
-			return platform;
+			return "google_play";
 		}
 		
 		public string PlatformNameFull
